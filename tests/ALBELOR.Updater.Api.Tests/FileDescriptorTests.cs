@@ -62,14 +62,15 @@ public class FileDescriptorTests : IDisposable
     [InlineData(true)]
     public void WithBase_MakesPathRelative(bool trailingSeparator)
     {
-        var file = FileDescriptor.FromPath(Write("base", "sub", "a.txt"));
+        var path = Write("base", "sub", "a.txt");
+        var file = FileDescriptor.FromPath(path);
         var baseDir = Path.Combine(dir, "base") + (trailingSeparator ? Path.DirectorySeparatorChar : "");
 
         var relative = file.WithBase(baseDir);
 
         Assert.Equal(Path.Combine("sub", "a.txt"), relative.Path);
         Assert.Equal(file.MD5Hash, relative.MD5Hash);
-        Assert.Equal(Path.Combine(dir, "base", "sub", "a.txt"), file.Path);
+        Assert.Equal(path, file.Path);
     }
 
     [Fact]

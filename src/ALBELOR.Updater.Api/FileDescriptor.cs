@@ -53,16 +53,16 @@ public record FileDescriptor
 
             if (file.Length != info.Length || file.LastWriteTime != info.LastWriteTimeUtc)
             {
-                // update file state
-                file.Length = info.Length;
-                file.LastWriteTime = info.LastWriteTimeUtc;
-                    
                 // compute hash
                 Trace.Write("hash " + path);
                 var now = DateTime.UtcNow;
                 file.MD5Hash = MD5Tools.GetMD5Hash(path);
                 var time = DateTime.UtcNow - now;
                 Trace.WriteLine($" in {time.TotalMilliseconds} ms");
+                    
+                // update file state once hashed, so a failed hash is tried again
+                file.Length = info.Length;
+                file.LastWriteTime = info.LastWriteTimeUtc;
             }
 
             return file;

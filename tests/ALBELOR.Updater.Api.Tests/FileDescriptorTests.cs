@@ -57,6 +57,23 @@ public class FileDescriptorTests : IDisposable
         Assert.Equal("361fadf1c712e812d198c4cab5712a79", fresh.MD5Hash);
     }
 
+    [Fact]
+    public void FromPath_HashesAgainAfterHashingFailed()
+    {
+        var path = Write("a.txt");
+        FileDescriptor.FromPath(path);
+
+        // another writer holds the file: hashing throws while it changes
+        using (var writer = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.None))
+        {
+            writer.Write(" world"u8);
+            writer.Flush();
+            Assert.ThrowsAny<IOException>(() => FileDescriptor.FromPath(path));
+        }
+
+        Assert.Equal("5eb63bbbe01eeed093cb22bb8f5acdc3", FileDescriptor.FromPath(path).MD5Hash);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

@@ -80,7 +80,6 @@ public record FileDescriptor
         if (!Path.StartsWith(baseDir))
             throw new Exception($"path {Path} outside of basedir {baseDir}");
 
-        var adjustedPath = Path.Substring(baseDir.Length);
-        return this with { Path = adjustedPath };
+        return this with { Path = Path.Substring(baseDir.Length) };
     }
 }

@@ -18,14 +18,12 @@ public static class MD5Tools
         
         using var md5 = MD5.Create();
         using var stream = File.OpenRead(path);
-        var hash = md5.ComputeHash(stream);
-        return HashToString(hash);
+        return HashToString(md5.ComputeHash(stream));
     }
 
     public static string GetMD5Hash(byte[] bytes)
     {
         using var md5 = MD5.Create() ?? throw new Exception("no md5 algorithm created");
-        var hash = md5.ComputeHash(bytes);
-        return HashToString(hash);
+        return HashToString(md5.ComputeHash(bytes));
     }
 }
